@@ -13,7 +13,7 @@ namespace DG.Tweening
 	public class Tween
 	{
 		static System.Random random = new System.Random();
-		UnityEngine.Object target;
+		Component target;
 		Action<Vector3> set;
 		Vector3 start, end;
 		float duration, elapsed, shake;
