@@ -168,13 +168,13 @@ public class LevelManager : MonoBehaviour
 		else if(Input.GetKey (KeyCode.Mouse0))
 		{
 			mouseDelta = Input.mousePosition.x - lastMousePosition;
-			// mouseDelta is pixels moved since the last frame. Moves are blocked while b_canMove
-			// is set, which lasts until the slide tween completes.
+			// mouseDelta is pixels moved since the last frame. Any swipe cancels the pending tap,
+			// even while the slide tween still runs.
+			if(Mathf.Abs(mouseDelta) > 10f)
+				b_isLevelTaped = false;
+			// Moves are blocked while b_canMove is set, which lasts until the slide tween completes.
 			if(Mathf.Abs(mouseDelta) > 10f && !b_canMove)
 			{
-					// Any swipe cancels the pending tap.
-					b_isLevelTaped = false;
-				
 				// Dragging right shows the previous card.
 				if(mouseDelta > 0)
 				{

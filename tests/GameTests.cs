@@ -204,6 +204,9 @@ public class GameTests
 		}
 		Do("down 400 350", "move 450 350", "up", "wait 0.1");
 		Assert.Equal("MenuScene", Application.loadedLevelName);
+		PlayerPrefs.SetInt("CompletedLevel1_2", 1);
+		Do("down 400 350", "move 300 350", "up", "down 550 350", "move 650 350", "up", "wait 0.6");
+		Assert.Equal("MenuScene", Application.loadedLevelName);
 	}
 
 	[Fact]
