@@ -13,7 +13,7 @@ public class LevelManager : MonoBehaviour
 	float tweenTime = 0.50f;
 	private float mouseDelta;
 	private float lastMousePosition;
-	private bool b_canMove = false, b_isLevelTaped = false;
+	private bool b_canMove = false, b_isLevelTapped = false;
 	public static LevelManager _obj;
 	bool b_mouseUp = true;
 	/// <summary>
@@ -162,7 +162,7 @@ public class LevelManager : MonoBehaviour
 			RaycastHit2D tapped_obj = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition),Vector2.zero);
 			if(tapped_obj.collider != null && tapped_obj.collider.name.Contains("Level"))
 			{
-				b_isLevelTaped = true;
+				b_isLevelTapped = true;
 			}
 		}
 		else if(Input.GetKey (KeyCode.Mouse0))
@@ -171,7 +171,7 @@ public class LevelManager : MonoBehaviour
 			// mouseDelta is pixels moved since the last frame. Any swipe cancels the pending tap,
 			// even while the slide tween still runs.
 			if(Mathf.Abs(mouseDelta) > 10f)
-				b_isLevelTaped = false;
+				b_isLevelTapped = false;
 			// Moves are blocked while b_canMove is set, which lasts until the slide tween completes.
 			if(Mathf.Abs(mouseDelta) > 10f && !b_canMove)
 			{
@@ -191,11 +191,11 @@ public class LevelManager : MonoBehaviour
 		{
 			lastMousePosition = 0;
 			mouseDelta = 0;
-			Debug.Log("b_isLevelTaped    :   "+b_isLevelTaped);
+			Debug.Log("b_isLevelTapped    :   "+b_isLevelTapped);
 			// Play starts on release, and only if no swipe happened since the press.
-			if(b_isLevelTaped)
+			if(b_isLevelTapped)
 			{
-				b_isLevelTaped = false;
+				b_isLevelTapped = false;
 				ButtonHandler._obj.BTN_PlayGame();
 			}
 		}
