@@ -20,7 +20,7 @@ public class LevelManager : MonoBehaviour
 	/// Sorting-order step between neighbouring cards. Card overlays use offsets +1, +2 and +4 on
 	/// top of each card's base.
 	/// </summary>
-	int c_count = 4;
+	int sortOrderStep = 4;
 	bool b_isShakeComplete = true;
 	public Sprite[] difficultyGrid;
 	
@@ -71,12 +71,12 @@ public class LevelManager : MonoBehaviour
 			transform.GetChild(i).transform.position = new Vector2(i * 4,0.5f);
 
 			// Later cards get lower orders, so earlier cards draw over them.
-			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = -c_count*i;
-			transform.GetChild(i).transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = -c_count*i;
-			transform.GetChild(i).transform.GetChild(4).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + 4;
-			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + 1;
-			transform.GetChild(i).transform.GetChild(2).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + 1;
-			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + 2;
+			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = -sortOrderStep*i;
+			transform.GetChild(i).transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = -sortOrderStep*i;
+			transform.GetChild(i).transform.GetChild(4).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + 4;
+			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + 1;
+			transform.GetChild(i).transform.GetChild(2).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + 1;
+			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + 2;
 
 			transform.GetChild(i).transform.GetChild(3).gameObject.SetActive (false);
 			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sprite = difficultyGrid[GameManager._obj.DifficutyLevel];
@@ -270,12 +270,12 @@ public class LevelManager : MonoBehaviour
 		{
 			Vector3 scale = new Vector3(1.3f+ ((forwardCounter-i)) * 0.2f,1 + ((forwardCounter-i)) * 0.2f,1);
 			transform.GetChild(i).transform.DOScale(scale,tweenTime).SetEase(Ease.InOutBack);
-			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + c_count*forwardCounter;
-			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + c_count*forwardCounter + 2;
-			transform.GetChild(i).transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + c_count*forwardCounter;
-			transform.GetChild(i).transform.GetChild(2).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + c_count*forwardCounter + 1;
-			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + c_count*forwardCounter + 1;
-			transform.GetChild(i).transform.GetChild(4).GetComponent<SpriteRenderer>().sortingOrder = (-c_count*i) + c_count*forwardCounter + 4;
+			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter;
+			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter + 2;
+			transform.GetChild(i).transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter;
+			transform.GetChild(i).transform.GetChild(2).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter + 1;
+			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter + 1;
+			transform.GetChild(i).transform.GetChild(4).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter + 4;
 			transform.GetChild(i).GetComponent<Collider2D>().enabled = false;
 
 		}
@@ -288,12 +288,12 @@ public class LevelManager : MonoBehaviour
 			Vector3 scale = new Vector3(1.3f+((i-forwardCounter)) * 0.2f,1 + ((i-forwardCounter)) * 0.2f,1);
 			transform.GetChild(i).transform.DOScale(scale,tweenTime).SetEase(Ease.InOutBack);
 			
-			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = (c_count*i) -  c_count*forwardCounter;
-			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (c_count*i) -  c_count*forwardCounter + 2 ;
-			transform.GetChild(i).transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = (c_count*i) -  c_count*forwardCounter;
-			transform.GetChild(i).transform.GetChild(2).GetComponent<SpriteRenderer>().sortingOrder = (c_count*i) -  c_count*forwardCounter  + 1;
-			transform.GetChild(i).transform.GetChild(4).GetComponent<SpriteRenderer>().sortingOrder = (c_count*i) -  c_count*forwardCounter  + 4;
-			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sortingOrder = (c_count*i) -  c_count*forwardCounter  + 1;
+			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter;
+			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter + 2 ;
+			transform.GetChild(i).transform.GetChild(1).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter;
+			transform.GetChild(i).transform.GetChild(2).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter  + 1;
+			transform.GetChild(i).transform.GetChild(4).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter  + 4;
+			transform.GetChild(i).transform.GetChild(3).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter  + 1;
 
 			transform.GetChild(i).GetComponent<Collider2D>().enabled = false;
 		}
