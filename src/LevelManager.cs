@@ -65,7 +65,7 @@ public class LevelManager : MonoBehaviour
 
 			// Each card is 0.2 smaller than the one before it. For example, i = 0 gives (1.3, 1)
 			// and i = 2 gives (0.9, 0.6).
-			transform.GetChild(i).transform.localScale = new Vector2(1.3f+-i * 0.2f,1 + -i * 0.2f);
+			transform.GetChild(i).transform.localScale = new Vector2(1.3f - i * 0.2f,1 - i * 0.2f);
 			// Cards sit 4 units apart, which matches the DOMoveX(-forwardCounter * 4) calls that
 			// bring the front card to x 0.
 			transform.GetChild(i).transform.position = new Vector2(i * 4,0.5f);
@@ -268,7 +268,7 @@ public class LevelManager : MonoBehaviour
 	{
 		for(int i = forwardCounter;i<transform.childCount;i++)
 		{
-			Vector3 scale = new Vector3(1.3f+ ((forwardCounter-i)) * 0.2f,1 + ((forwardCounter-i)) * 0.2f,1);
+			Vector3 scale = new Vector3(1.3f+ (forwardCounter-i) * 0.2f,1 + (forwardCounter-i) * 0.2f,1);
 			transform.GetChild(i).transform.DOScale(scale,tweenTime).SetEase(Ease.InOutBack);
 			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter;
 			transform.GetChild(i).transform.GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = (-sortOrderStep*i) + sortOrderStep*forwardCounter + 2;
@@ -285,7 +285,7 @@ public class LevelManager : MonoBehaviour
 
 		for(int i = forwardCounter-1;i>=0;i--)
 		{
-			Vector3 scale = new Vector3(1.3f+((i-forwardCounter)) * 0.2f,1 + ((i-forwardCounter)) * 0.2f,1);
+			Vector3 scale = new Vector3(1.3f+(i-forwardCounter) * 0.2f,1 + (i-forwardCounter) * 0.2f,1);
 			transform.GetChild(i).transform.DOScale(scale,tweenTime).SetEase(Ease.InOutBack);
 			
 			transform.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = (sortOrderStep*i) -  sortOrderStep*forwardCounter;

@@ -30,7 +30,7 @@ public class NextScene : MonoBehaviour
 		{
 			// Needs a shader exposing _LightUp, _Color and _Transparency.
 			sampleImage.renderer.material.SetFloat("_LightUp",0.3f);
-			sampleImage.renderer.material.SetFloat("_Color", (float)1);
+			sampleImage.renderer.material.SetFloat("_Color", 1f);
 			sampleImage.renderer.material.SetFloat("_Transparency", 0.3f);
 		}
 	}
